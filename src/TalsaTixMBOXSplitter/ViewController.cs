@@ -189,6 +189,7 @@ namespace MsgViewer
             try
             {
                 inputListFin.Clear();
+                inputListFinRoot.Clear();
                 inputListFinRoot1.Clear();
                 inputListFinRoot2.Clear();
                 inputListFinRoot3.Clear();
@@ -416,8 +417,6 @@ namespace MsgViewer
                         reader = new MboxrdStorageReader(oFileStreamSrcF, false);
                         iExportedMailCount = 0;
                         iTotalMailCount = 0;
-                        Thread thr = new System.Threading.Thread(new ThreadStart(this.GetTotalMailsCount));
-                        thr.Start();
                     }
                     catch (Exception ex)
                     {
@@ -434,6 +433,8 @@ namespace MsgViewer
                         TotMailCountList.Insert(iFileCount, iTotalMailCount);
                         ExportedStatusList.Insert(iFileCount, "InProgress");
                         TotExportedCountList.Insert(iFileCount, 0);
+                        Thread thr = new System.Threading.Thread(new ThreadStart(this.GetTotalMailsCount));
+                        thr.Start();
 
                         if (iTotalMailCount <= 0)
                             IntermediateProgressValue = 0;

@@ -96,8 +96,9 @@ namespace TalsaTixMBOXSplitter.Tests
 			var mbox = new StringBuilder();
 			for (int i = 0; i < count; i++)
 			{
-				mbox.Append($"From sender{i}@s.example Tue Mar  1 10:00:00 2022\nFrom: sender{i}@s.example\nTo: to{i % 2}@t.example\n");
-				mbox.Append($"Subject: Message {i}\nDate: {new DateTime(2022, 3, 1, 10, 0, 0).AddDays(i):ddd, d MMM yyyy HH:mm:ss} +0000\n\n");
+				DateTime date = new DateTime(2022, 3, 1, 10, 0, 0).AddDays(i);
+				mbox.Append($"From sender{i}@s.example {date:ddd MMM} {date.Day,2} {date:HH:mm:ss yyyy}\nFrom: sender{i}@s.example\nTo: to{i % 2}@t.example\n");
+				mbox.Append($"Subject: Message {i}\nDate: {date:ddd, d MMM yyyy HH:mm:ss} +0000\n\n");
 				for (int line = 0; line < bodyLines; line++)
 					mbox.Append($"Body {i} line {line} ........................................................\n");
 				mbox.Append('\n');

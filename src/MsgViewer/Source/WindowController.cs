@@ -158,7 +158,7 @@ namespace MsgViewer
 
 		partial void SaveClick(NSObject sender)
 		{
-			
+			PerformSegue("SaveDlg", this);
 		}
 	    
 	}

@@ -67,6 +67,7 @@ namespace AppKit
 
 		public bool Enabled { get; set; } = true;
 		public virtual string StringValue { get; set; } = "";
+		public double DoubleValue => double.TryParse(StringValue, out double value) ? value : 0;
 		public NSCell Cell { get; } = new NSCell();
 		public event EventHandler Activated;
 
