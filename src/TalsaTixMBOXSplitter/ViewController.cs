@@ -1070,7 +1070,7 @@ namespace MsgViewer
                     logFileLoc += "/TalsaTix/MBOXSplitter/SavingLog.txt";
                     try
                     {
-                        Process.Start(logFileLoc);
+                        Process.Start(new ProcessStartInfo(logFileLoc) { UseShellExecute = true });
                     }
                     catch (Exception ex)
                     {
@@ -1079,7 +1079,7 @@ namespace MsgViewer
                     }
 
                 }
-                Process.Start(Constants.savingDestPath);
+                Process.Start(new ProcessStartInfo(Constants.savingDestPath) { UseShellExecute = true });
 
             }
             catch (Exception ex)
@@ -1127,7 +1127,7 @@ namespace MsgViewer
                     logFileLoc += "/TalsaTix/MBOXSplitter/SavingLog.txt";
                     try
                     {
-                        Process.Start(logFileLoc);
+                        Process.Start(new ProcessStartInfo(logFileLoc) { UseShellExecute = true });
                     }
                     catch (Exception ex)
                     {
@@ -1136,7 +1136,7 @@ namespace MsgViewer
                     }
 
                 }
-                Process.Start(Constants.savingDestPath);
+                Process.Start(new ProcessStartInfo(Constants.savingDestPath) { UseShellExecute = true });
 
             }
             catch (Exception ex)
@@ -1355,6 +1355,7 @@ namespace MsgViewer
                                 node.State = 1;
                                 node.Parent = nodeTree;
                                 nodeTree.NodeList.Add(node);
+                                inputList.Add(str2);
                                 FooterLabelText.StringValue = " ";
                                 RefreshTree();
                             }
@@ -2387,7 +2388,7 @@ namespace MsgViewer
         {
             try
             {
-                Process.Start(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/TalsaTix/MBOXSplitter/SavingLog.txt");
+                Process.Start(new ProcessStartInfo(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/TalsaTix/MBOXSplitter/SavingLog.txt") { UseShellExecute = true });
             }
             catch (Exception ex)
             {

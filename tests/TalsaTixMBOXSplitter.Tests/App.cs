@@ -25,6 +25,12 @@ namespace TalsaTixMBOXSplitter.Tests
 			Console.SetOut(synchronized);
 			// The program's assembly is loaded, so that the storyboard finds its [Register] classes.
 			GC.KeepAlive(typeof(MsgViewer.AppDelegate));
+			// A stand-in for the desktop's opener, xdg-open: it notes what it is given in $HOME/opened.txt.
+			string opener = Path.Combine(Path.GetTempPath(), "mboxsplitter-tests", "bin", "xdg-open");
+			Directory.CreateDirectory(Path.GetDirectoryName(opener));
+			System.IO.File.WriteAllText(opener, "#!/bin/sh\necho \"$1\" >> \"$HOME/opened.txt\"\n");
+			System.IO.File.SetUnixFileMode(opener, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+			Environment.SetEnvironmentVariable("PATH", Path.GetDirectoryName(opener) + ":" + Environment.GetEnvironmentVariable("PATH"));
 		}
 
 		public static string Home { get; private set; }

@@ -44,7 +44,7 @@ namespace MsgViewer
         {
 			try
 			{
-				System.Diagnostics.Process.Start(Constants.WEBSITE);
+				System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.WEBSITE) { UseShellExecute = true });
 			}
 			catch (Exception Exp)
 			{
@@ -56,7 +56,7 @@ namespace MsgViewer
         {
 			try
 			{
-				System.Diagnostics.Process.Start(Constants.BUYURL);
+				System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.BUYURL) { UseShellExecute = true });
 			}
 			catch (Exception Exp)
 			{
@@ -68,7 +68,7 @@ namespace MsgViewer
         {
 			try
 			{
-				System.Diagnostics.Process.Start(Constants.SUPPORTURL);
+				System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.SUPPORTURL) { UseShellExecute = true });
 			}
 			catch (Exception Exp)
 			{

@@ -114,7 +114,7 @@ namespace MsgViewer
 		{
 			try
 			{
-				System.Diagnostics.Process.Start(Constants.HELPURL);
+				System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.HELPURL) { UseShellExecute = true });
 			}
 			catch (Exception Exp)
 			{
@@ -128,7 +128,7 @@ namespace MsgViewer
 		{
 			try
 			{
-				System.Diagnostics.Process.Start(Constants.HELPURL);
+				System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.HELPURL) { UseShellExecute = true });
 			}
 			catch (Exception Exp)
 			{
@@ -141,7 +141,7 @@ namespace MsgViewer
 		{
 			try
 			{
-				System.Diagnostics.Process.Start(Constants.WEBSITE);
+				System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.WEBSITE) { UseShellExecute = true });
 			}
 			catch (Exception Exp)
 			{

@@ -44,7 +44,7 @@ namespace MsgViewer
             } else {
                 this.DismissViewController (this);
             }
-            System.Diagnostics.Process.Start(Constants.BUYURL);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Constants.BUYURL) { UseShellExecute = true });
             System.Diagnostics.Process.GetCurrentProcess().Kill();
         }
 

@@ -20,11 +20,15 @@ namespace AppKit
 
 	public class NSApplication : NSResponder
 	{
-		internal List<NSWindow> Windows { get; } = new List<NSWindow>();
+		internal List<NSWindow> Visible { get; } = new List<NSWindow>();
+		readonly List<NSWindow> windows = new List<NSWindow>();
 		internal bool Terminated { get; private set; }
 
 		public static NSApplication SharedApplication { get; private set; }
 		public NSApplicationDelegate Delegate { get; set; }
+
+		// The windows that the application has shown, closed ones too.
+		public NSWindow[] Windows => windows.ToArray();
 
 		public static void Init()
 		{
@@ -52,6 +56,12 @@ namespace AppKit
 		{
 			if ((Delegate?.ApplicationShouldTerminate(this) ?? NSApplicationTerminateReply.Now) == NSApplicationTerminateReply.Now)
 				Terminated = true;
+		}
+
+		internal void Shown(NSWindow window)
+		{
+			if (!windows.Contains(window))
+				windows.Add(window);
 		}
 
 		internal void LastWindowClosed()
@@ -174,14 +184,15 @@ namespace AppKit
 
 		public void MakeKeyAndOrderFront(NSObject sender)
 		{
-			List<NSWindow> windows = NSApplication.SharedApplication.Windows;
-			if (windows.Remove(this))
+			NSApplication app = NSApplication.SharedApplication;
+			if (app.Visible.Remove(this))
 			{
-				windows.Add(this);
+				app.Visible.Add(this);
 				return;
 			}
 			ContentViewController?.ViewWillAppear();
-			windows.Add(this);
+			app.Visible.Add(this);
+			app.Shown(this);
 			foreach (NSTableView table in Elements.Select(e => e.Value).OfType<NSTableView>())
 				table.ReloadData();
 			Console.WriteLine("window: " + Title);
@@ -190,10 +201,10 @@ namespace AppKit
 		public void Close()
 		{
 			NSApplication app = NSApplication.SharedApplication;
-			if (!app.Windows.Remove(this))
+			if (!app.Visible.Remove(this))
 				return;
 			ContentViewController?.ViewWillDisappear();
-			if (app.Windows.Count == 0)
+			if (app.Visible.Count == 0)
 				app.LastWindowClosed();
 		}
 	}

@@ -82,7 +82,7 @@ namespace AppKit
 		{
 			string[] words = line.Trim().Split(new[] { ' ' }, 3);
 			NSApplication app = NSApplication.SharedApplication;
-			NSWindow window = app.Windows.LastOrDefault();
+			NSWindow window = app.Visible.LastOrDefault();
 			switch (words[0])
 			{
 				case "":
