@@ -74,8 +74,6 @@ namespace Foundation
 
 	public class NSNotification : NSObject
 	{
-		public string Name { get; internal set; }
-		public NSObject Object { get; internal set; }
 	}
 
 	public class NSNotificationCenter : NSObject
@@ -93,7 +91,7 @@ namespace Foundation
 
 		public void PostNotificationName(string aName, NSObject anObject)
 		{
-			var notification = new NSNotification { Name = aName, Object = anObject };
+			var notification = new NSNotification();
 			List<KeyValuePair<string, Action<NSNotification>>> all;
 			lock (observers)
 				all = new List<KeyValuePair<string, Action<NSNotification>>>(observers);

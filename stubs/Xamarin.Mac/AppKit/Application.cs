@@ -76,12 +76,10 @@ namespace AppKit
 		public NSStoryboardSegue(string identifier, NSObject sourceController, NSObject destinationController)
 		{
 			Identifier = identifier;
-			SourceController = sourceController;
 			DestinationController = destinationController;
 		}
 
 		public string Identifier { get; }
-		public NSObject SourceController { get; }
 		public NSObject DestinationController { get; }
 	}
 
@@ -94,8 +92,6 @@ namespace AppKit
 
 		internal List<KeyValuePair<string, NSObject>> Elements { get; } = new List<KeyValuePair<string, NSObject>>();
 		internal Dictionary<string, Action<NSObject>> Segues { get; } = new Dictionary<string, Action<NSObject>>();
-
-		public NSStoryboard Storyboard { get; internal set; }
 
 		public virtual void PrepareForSegue(NSStoryboardSegue segue, NSObject sender) { }
 

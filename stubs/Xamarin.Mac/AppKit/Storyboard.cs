@@ -79,8 +79,6 @@ namespace AppKit
 				}
 			}
 
-			if (owner is NSSceneController controller)
-				controller.Storyboard = this;
 			if (owner is NSWindowController windowController && content != null)
 				windowController.Window.ContentViewController = (NSViewController)Instantiate(SceneObject((string)content.Attribute("destination")));
 			if (owner is NSViewController viewController)
