@@ -417,11 +417,16 @@ namespace MsgViewer
                         reader = new MboxrdStorageReader(oFileStreamSrcF, false);
                         iExportedMailCount = 0;
                         iTotalMailCount = 0;
+                        bNewFile = false;
+                        lFileSize = 102400;
+                        iSplitFileCount = 1;
                     }
                     catch (Exception ex)
                     {
                         string errString = string.Format("{0} exception caught", ex);
                         Log.WriteErrorLog(" " + errString + " in VC.Thread08");
+                        oFileStreamDestW.Close();
+                        writer.Dispose();
                         ++iFileCount;
                         ++iFileCountForDispaly;
                         continue;
@@ -435,6 +440,7 @@ namespace MsgViewer
                         TotExportedCountList.Insert(iFileCount, 0);
                         Thread thr = new System.Threading.Thread(new ThreadStart(this.GetTotalMailsCount));
                         thr.Start();
+                        thr.Join();
 
                         if (iTotalMailCount <= 0)
                             IntermediateProgressValue = 0;
@@ -458,6 +464,10 @@ namespace MsgViewer
                     {
                         string errString = string.Format("{0} exception caught", ex);
                         Log.WriteErrorLog(" " + errString + " in VC.Thread10");
+                        reader.Dispose();
+                        oFileStreamSrcF.Close();
+                        oFileStreamDestW.Close();
+                        writer.Dispose();
                         ++iFileCount;
                         continue;
                     }
@@ -491,6 +501,7 @@ namespace MsgViewer
                             }
                                                        
                             bool contTemp = true;
+                            bool sizeTemp = true;
                             try
                             {
                                 if (Constants.filterCheck == true)
@@ -532,7 +543,7 @@ namespace MsgViewer
                                         if (CheckSize(msg))
                                             contTemp = contTemp && true;
                                         else
-                                            contTemp = (contTemp && false) ? true : false;
+                                            sizeTemp = false;
                                     }
 
                                     if (Constants.Check5 == 1)
@@ -558,7 +569,7 @@ namespace MsgViewer
                                 Log.WriteErrorLog(" " + errString + " in VC.Thread12");
                             }
 
-                            if (contTemp == true)
+                            if (contTemp == true && sizeTemp == true)
                             {
                                 try
                                 {
@@ -579,7 +590,7 @@ namespace MsgViewer
                             {
                                 try
                                 {
-                                    if (bNewFile == true)
+                                    if (bNewFile == true && contTemp == true)
                                     {
                                         bNewFile = false;
                                         contTemp = true;
@@ -1342,7 +1353,7 @@ namespace MsgViewer
                                         MessageText = "Already Exists"
                                     }.RunModal();
                                 FooterLabelText.StringValue = " ";
-                                return;
+                                continue;
                             }
 
                             Node node = new Node(str2, str2, "", 2, 1);
@@ -1706,7 +1717,7 @@ namespace MsgViewer
                             FileInfo fileObj = new FileInfo(item);
                             if (fileObj.Length <= 0)    continue;
 
-                            Node node1 = nodeTree;
+                            Node node1 = node;
                             int foundLevel = 0;
                             int foundValue = FindNode(ref node1, tempRootS, item, ref foundLevel);
 
@@ -1773,6 +1784,7 @@ namespace MsgViewer
                                     node2 = node4;
                                 }
                             }
+                            node4 = node2;
 
 
                             FileInfo fileInfo = new FileInfo(item);
@@ -1923,6 +1935,7 @@ namespace MsgViewer
         public void DisplayMsgInTable(object sender, DoWorkEventArgs arg)
         {
             MboxrdStorageReader mboxReader = null;
+            FileStream mboxFileStream = null;
             MailMessage nextMessage = null;
             try
             {
@@ -1947,7 +1960,7 @@ namespace MsgViewer
                 mboxTotCount = 0;
                 try
                 {
-                    FileStream mboxFileStream = new FileStream(mboxFile, FileMode.Open, FileAccess.Read);
+                    mboxFileStream = new FileStream(mboxFile, FileMode.Open, FileAccess.Read);
                     mboxReader = new MboxrdStorageReader(mboxFileStream, false);
                     nextMessage = mboxReader.ReadNextMessage();
                     nextMessage.BodyEncoding = System.Text.Encoding.UTF8;
@@ -1986,7 +1999,7 @@ namespace MsgViewer
                     if (mapiMessage.Attachments.Count > 0)
                         attact = "true";
 
-                    tableDataSourceObj.TableList.Add(new Table(attact, nextMessage.From.ToString(), nextMessage.To.ToString(), nextMessage.Subject, nextMessage.Date.ToString(), mapiMessage.DeliveryTime.ToString(), mapiMessage));
+                    lock (tableDataSourceObj.TableList) tableDataSourceObj.TableList.Add(new Table(attact, nextMessage.From.ToString(), nextMessage.To.ToString(), nextMessage.Subject, nextMessage.Date.ToString(), mapiMessage.DeliveryTime.ToString(), mapiMessage));
                     ++curMsgCount;
 
                     this.BeginInvokeOnMainThread(delegate
@@ -2003,6 +2016,10 @@ namespace MsgViewer
                     if (nextMessage != null) { nextMessage.BodyEncoding = System.Text.Encoding.UTF8; }
                 }
 
+                if (mboxReader != null)
+                    mboxReader.Dispose();
+                if (mboxFileStream != null)
+                    mboxFileStream.Close();
                 iTableTreadFlag = 0;
                 stopFlag = 0;
                 this.BeginInvokeOnMainThread(delegate
@@ -2021,6 +2038,10 @@ namespace MsgViewer
             }
             catch (Exception ex)
             {
+                if (mboxReader != null)
+                    mboxReader.Dispose();
+                if (mboxFileStream != null)
+                    mboxFileStream.Close();
                 iTableTreadFlag = 0;
                 this.BeginInvokeOnMainThread(delegate
                 {
@@ -2241,7 +2262,7 @@ namespace MsgViewer
 
                                     if (node.Name == curSelectedRowName)
                                     {
-                                        tableDataSourceObj.TableList.Clear();
+                                        lock (tableDataSourceObj.TableList) tableDataSourceObj.TableList.Clear();
                                         ResetMailDetails();
                                         RPaneTable.ReloadData();
                                         ResetFooterStatus();
@@ -2536,6 +2557,8 @@ namespace MsgViewer
                             if (waitCount > 8)
                                 break;
                         }
+                        if (iTableTreadFlag == 1)
+                            return;
                     }
                     else
                     {
@@ -2572,6 +2595,7 @@ namespace MsgViewer
                 RPaneTable.ReloadData();
                 FooterLabelText.StringValue = "Loading...";
                 iTableTreadFlag = 1;
+                stopFlag = 0;
                 BackgroundWorker bw = new System.ComponentModel.BackgroundWorker();
                 bw.DoWork += new DoWorkEventHandler(DisplayMsgInTable);
                 bw.RunWorkerAsync(selectedNode.FullName);

@@ -88,6 +88,10 @@ namespace TalsaTixMBOXSplitter.Tests
 			return shown;
 		}
 
+		// Whether the program holds the file open.
+		public static bool IsOpen(string path) =>
+			Array.Exists(Directory.GetFiles("/proc/self/fd"), fd => new FileInfo(fd).LinkTarget == path);
+
 		public static string File(string name, string text)
 		{
 			string path = Path.Combine(Home, name);

@@ -28,6 +28,11 @@ namespace TalsaTixMBOXSplitter.Tests
 			App.Open("click AddFileClick", a);
 			Assert.Contains("alert (Warning): Already Exists |", App.Open("click AddFileClick", a));
 			Assert.Contains($"  [ ] Desktop\n    [ ] {a}\nRPaneTable", App.Show());
+			// Among several, the file already there is passed over and the others are added.
+			string b = App.File("b.mbox", App.Mbox(1));
+			App.Open("click AddFileClick", $"{a};{b}");
+			Assert.Contains($"  [ ] Desktop\n    [ ] {a}\n    [ ] {b}\nRPaneTable", App.Show());
+			App.Do("check TreeOutlineView 2", "click RemoveItemClick");
 
 			App.Do("check TreeOutlineView 1", "click RemoveItemClick");
 			App.Open("click AddFileClick", a);

@@ -45,7 +45,12 @@ namespace TalsaTixMBOXSplitter.Tests
 			App.Start();
 			string p = App.File("p.mbox", App.Mbox(30));
 			AddAndCheck(p);
+			// A file with no message is passed over, and let go of.
+			string notes = App.File("notes.mbox", "notes\n");
+			AddAndCheck(notes);
 			string folder = Split();
+			Assert.False(App.IsOpen(notes));
+			Assert.False(App.IsOpen(Path.Combine(folder, "notes.mbox")));
 
 			Assert.Equal(App.Mbox(25), File.ReadAllText(Path.Combine(folder, "p.mbox")));
 			Assert.Contains($"Tab22Table: File | Total Items | Exported Items | Status\n  {p} | 30 | 25 | Complete\n", App.Show());
@@ -64,6 +69,23 @@ namespace TalsaTixMBOXSplitter.Tests
 			Assert.Equal(new[] { "Message 0" }, Subjects(Path.Combine(folder, "q.mbox")));
 			Assert.Equal(new[] { "Message 1", "Message 2" }, Subjects(Path.Combine(folder, "q_1.mbox")));
 			Assert.Equal(new[] { "Message 5" }, Subjects(Path.Combine(folder, "q_3.mbox")));
+		}
+
+		[Fact]
+		public void SplittingSeveralFilesBySizeStartsEachAfreshAndKeepsToTheOtherFilters()
+		{
+			App.Start();
+			AddAndCheck(App.File("p.mbox", App.Mbox(5, 560)));
+			AddAndCheck(App.File("q.mbox", App.Mbox(6, 560)));
+			string[] bySize = { "click Check4Button", "type Check4SizeText 150", "pick Check4SizeTypePopUp 1" };
+			string folder = Split(bySize);
+			Assert.Equal(new[] { "Message 0" }, Subjects(Path.Combine(folder, "q.mbox")));
+			Assert.Equal(new[] { "Message 1", "Message 2" }, Subjects(Path.Combine(folder, "q_1.mbox")));
+
+			// Messages from 1 to 3 March: a message past the size that the dates leave out starts no part.
+			folder = Split(bySize.Concat(new[] { "click Check5Button", "type Check3SDPicker 2022-03-01", "type Check3EDPicker 2022-03-04" }).ToArray());
+			Assert.Equal(new[] { "p.mbox", "p_1.mbox", "q.mbox", "q_1.mbox" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
+			Assert.Equal(new[] { "Message 1", "Message 2" }, Subjects(Path.Combine(folder, "p_1.mbox")));
 		}
 
 		[Fact]

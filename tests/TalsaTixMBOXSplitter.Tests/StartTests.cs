@@ -44,6 +44,14 @@ namespace TalsaTixMBOXSplitter.Tests
 
 			string shown = App.Do("expand TreeOutlineView 2", "show");
 			Assert.Contains($"    [ ] {f}\n      [ ] s\n        [ ] r.mbox\nRPaneTable", shown);
+
+			// A second folder with a subfolder of the same name keeps its own.
+			App.File("g/s/q.mbox", App.Mbox(1));
+			string g = Path.Combine(App.Home, "g");
+			App.Open("click AddFolderClick", g);
+			App.WaitFor($"    [ ] {g}\n      [ ] s\nRPaneTable");
+			shown = App.Do("expand TreeOutlineView 5", "show");
+			Assert.Contains($"        [ ] r.mbox\n    [ ] {g}\n      [ ] s\n        [ ] q.mbox\nRPaneTable", shown);
 		}
 
 		[Fact]

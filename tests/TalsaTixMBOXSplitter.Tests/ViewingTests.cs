@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 namespace TalsaTixMBOXSplitter.Tests
@@ -69,6 +70,7 @@ Content-Type: text/html
 				+ "  Att.png | \"Alice Smith\" <alice@a.example> | bob@b.example | Files | 03/01/2022 10:00:00 | 03/01/2022 10:05:00\n"
 				+ "   | bob@b.example | alice@a.example | Quoting | 03/02/2022 11:00:00 | 03/02/2022 11:00:00\n"
 				+ "   | carol@c.example | alice@a.example | Html | 03/03/2022 12:00:00 | 03/03/2022 12:00:00\n", shown);
+			Assert.False(App.IsOpen(Path.Combine(App.Home, "m.mbox")));
 		}
 
 		[Fact]

@@ -17,7 +17,7 @@ namespace MsgViewer
 		#region public override methods
 		public override nint GetRowCount(NSTableView tableView)
 		{
-			return TableList.Count;
+			lock (TableList) return TableList.Count;
 		}
 		#endregion
 	}

@@ -277,7 +277,7 @@ namespace MsgViewer
 			{
 				var ErrString = string.Format("{0} exception caught", Exp);
 				Log.WriteErrorLog(" " + ErrString + " in T2TD.GetView2");
-				return new NSOutlineView();
+				return new NSTableCellView();
 			}
 			
 		}
