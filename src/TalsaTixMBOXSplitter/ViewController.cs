@@ -438,9 +438,7 @@ namespace MsgViewer
                         TotMailCountList.Insert(iFileCount, iTotalMailCount);
                         ExportedStatusList.Insert(iFileCount, "InProgress");
                         TotExportedCountList.Insert(iFileCount, 0);
-                        Thread thr = new System.Threading.Thread(new ThreadStart(this.GetTotalMailsCount));
-                        thr.Start();
-                        thr.Join();
+                        GetTotalMailsCount();
 
                         if (iTotalMailCount <= 0)
                             IntermediateProgressValue = 0;
