@@ -27,7 +27,7 @@ namespace MsgViewer
         NSStoryboard storyboard;
         NSViewController controller;
         NSWindow window;
-        NSUrl[] nSArrays;
+        NSUrl[] folderUrls;
         int removeFlag;
         int curMsgCount;
         private int iTableTreadFlag;
@@ -1495,8 +1495,8 @@ namespace MsgViewer
                     ShowProgressBar();
                     FooterLabelText.StringValue = "Loading...";
 
-                    nSArrays = dlg.Urls;
-                    if (nSArrays.Length == 0)
+                    folderUrls = dlg.Urls;
+                    if (folderUrls.Length == 0)
                     {
                         Log.WriteErrorLog("dlg.Urls size is 0 in VC.AFOL02");
                         NSAlert addFileAlert = new NSAlert()
@@ -1578,12 +1578,12 @@ namespace MsgViewer
 
                 if (node.HasChildren == true)
                 {
-                    foreach (Node node3 in node.leaf)
+                    foreach (Node child in node.leaf)
                     {
-                        Node node2 = searchFolder(node3, folder, ref found);
+                        Node foundNode = searchFolder(child, folder, ref found);
                         if (found == 1)
                         {
-                            return node2;
+                            return foundNode;
                         }
                     }
                 }
@@ -1656,30 +1656,30 @@ namespace MsgViewer
         {
             try
             {
-                foreach (NSUrl nSArray in nSArrays)
+                foreach (NSUrl folderUrl in folderUrls)
                 {
-                    string dummyName = "";
-                    string tempRootS = nSArray.Path;
-                    int iTemp = tempRootS.LastIndexOf("/", StringComparison.CurrentCulture);
+                    string folderName = "";
+                    string folderPath = folderUrl.Path;
+                    int slashIndex = folderPath.LastIndexOf("/", StringComparison.CurrentCulture);
 
-                    int length = tempRootS.Length;
-                    if (iTemp == length - 1)
+                    int length = folderPath.Length;
+                    if (slashIndex == length - 1)
                     {
-                        tempRootS = tempRootS.Remove(iTemp, 1);
-                        iTemp = tempRootS.LastIndexOf("/", StringComparison.CurrentCulture);
+                        folderPath = folderPath.Remove(slashIndex, 1);
+                        slashIndex = folderPath.LastIndexOf("/", StringComparison.CurrentCulture);
                     }
 
-                    string str1 = "";
-                    if (iTemp != -1)
+                    string parentPath = "";
+                    if (slashIndex != -1)
                     {
-                        dummyName = tempRootS.Substring(iTemp + 1);
-                        str1 = tempRootS.Substring(0, iTemp);
+                        folderName = folderPath.Substring(slashIndex + 1);
+                        parentPath = folderPath.Substring(0, slashIndex);
                     }
 
-                    var files = Directory.EnumerateFiles(tempRootS, "*.*", SearchOption.AllDirectories);
+                    var files = Directory.EnumerateFiles(folderPath, "*.*", SearchOption.AllDirectories);
 
-                    Node node2 = new Node(tempRootS, tempRootS, "", 1, 1);
-                    if (node2 == null)
+                    Node parentNode = new Node(folderPath, folderPath, "", 1, 1);
+                    if (parentNode == null)
                     {
                         new NSAlert()
                         {
@@ -1687,7 +1687,7 @@ namespace MsgViewer
                             Icon = NSImage.ImageNamed(NSImageName.Caution),
                             MessageText = "Memory allocation error during dir1 Tree creation."
                         }.RunModal();
-                        Log.WriteErrorLog("FileInfo: " + tempRootS + " Memory allocation error in VC.FDFT01");
+                        Log.WriteErrorLog("FileInfo: " + folderPath + " Memory allocation error in VC.FDFT01");
                         AddFolderFlag = 0;
                         this.BeginInvokeOnMainThread(delegate
                         {
@@ -1700,12 +1700,12 @@ namespace MsgViewer
                         return;
                     }
 
-                    node2.Parent = nodeTree;
-                    node2.State = 1;
-                    nodeTree.NodeList.Add(node2);
+                    parentNode.Parent = nodeTree;
+                    parentNode.State = 1;
+                    nodeTree.NodeList.Add(parentNode);
 
-                    Node node = node2;
-                    string str2, dummyStr;
+                    Node folderNode = parentNode;
+                    string dirPath, rootName;
                     
                     foreach (string item in files)
                     {
@@ -1715,12 +1715,12 @@ namespace MsgViewer
                             FileInfo fileObj = new FileInfo(item);
                             if (fileObj.Length <= 0)    continue;
 
-                            Node node1 = node;
+                            Node foundNode = folderNode;
                             int foundLevel = 0;
-                            int foundValue = FindNode(ref node1, tempRootS, item, ref foundLevel);
+                            int foundValue = FindNode(ref foundNode, folderPath, item, ref foundLevel);
 
-                            Node node4 = node2;
-                            string[] dirObj = getSubDirInfo(tempRootS, item);
+                            Node dirNode = parentNode;
+                            string[] dirObj = getSubDirInfo(folderPath, item);
                             if (dirObj == null)
                                 continue;
 
@@ -1728,14 +1728,14 @@ namespace MsgViewer
 
                             if (foundValue == 1)  //means found
                             {
-                                node2 = node1;
+                                parentNode = foundNode;
                                 for (int loopCount = foundLevel; loopCount < subDirCount - 1; loopCount++)
                                 {
-                                    node4 = new Node(dirObj[loopCount], dirObj[loopCount], "", 1, 1);
-                                    if (node4 == null)
+                                    dirNode = new Node(dirObj[loopCount], dirObj[loopCount], "", 1, 1);
+                                    if (dirNode == null)
                                     {
                                         new NSAlert() { AlertStyle = NSAlertStyle.Critical, Icon = NSImage.ImageNamed(NSImageName.Caution), MessageText = "Memory allocation error during dir2 Tree creation." }.RunModal();
-                                        Log.WriteErrorLog("FileInfo1: " + tempRootS + "FileInfo2: " + item + " Memory allocation error in VC.FDFT02");
+                                        Log.WriteErrorLog("FileInfo1: " + folderPath + "FileInfo2: " + item + " Memory allocation error in VC.FDFT02");
                                         AddFolderFlag = 0;
                                         this.BeginInvokeOnMainThread(delegate
                                         {
@@ -1747,24 +1747,24 @@ namespace MsgViewer
                                         });
                                         return;
                                     }
-                                    node4.State = 1;     
-                                    node4.Parent = node2;     
-                                    node2.NodeList.Add(node4);
-                                    node2 = node4;
+                                    dirNode.State = 1;     
+                                    dirNode.Parent = parentNode;     
+                                    parentNode.NodeList.Add(dirNode);
+                                    parentNode = dirNode;
                                 }
                             }
                             else
                             {
-                                node2 = node;
-                                foreach (string sample in dirObj)
+                                parentNode = folderNode;
+                                foreach (string dirName in dirObj)
                                 {
-                                    if (sample == fileObj.Name)
+                                    if (dirName == fileObj.Name)
                                         break;
-                                    node4 = new Node(sample, sample, " ", 1, 1);
-                                    if (node4 == null)
+                                    dirNode = new Node(dirName, dirName, " ", 1, 1);
+                                    if (dirNode == null)
                                     {
                                         new NSAlert() { AlertStyle = NSAlertStyle.Critical, Icon = NSImage.ImageNamed(NSImageName.Caution), MessageText = "Memory allocation error during dir3 Tree creation." }.RunModal();
-                                        Log.WriteErrorLog("FileInfo1: " + tempRootS + "FileInfo2: " + item + " Memory allocation error in VC.FDFT03");
+                                        Log.WriteErrorLog("FileInfo1: " + folderPath + "FileInfo2: " + item + " Memory allocation error in VC.FDFT03");
                                         AddFolderFlag = 0;
                                         this.BeginInvokeOnMainThread(delegate
                                         {
@@ -1776,28 +1776,28 @@ namespace MsgViewer
                                         });
                                         return;
                                     }
-                                    node4.State = 1;     
-                                    node4.Parent = node2;     
-                                    node2.NodeList.Add(node4);
-                                    node2 = node4;
+                                    dirNode.State = 1;     
+                                    dirNode.Parent = parentNode;     
+                                    parentNode.NodeList.Add(dirNode);
+                                    parentNode = dirNode;
                                 }
                             }
-                            node4 = node2;
+                            dirNode = parentNode;
 
 
                             FileInfo fileInfo = new FileInfo(item);
-                            str2 = fileInfo.DirectoryName;
-                            iTemp = str2.LastIndexOf("/", StringComparison.CurrentCulture);
+                            dirPath = fileInfo.DirectoryName;
+                            slashIndex = dirPath.LastIndexOf("/", StringComparison.CurrentCulture);
 
-                            length = str2.Length;
-                            if (iTemp == length - 1)
-                                str2 = str2.Remove(iTemp, 1);
+                            length = dirPath.Length;
+                            if (slashIndex == length - 1)
+                                dirPath = dirPath.Remove(slashIndex, 1);
 
-                            dummyStr = str2.Substring(str1.Length + 1);
+                            rootName = dirPath.Substring(parentPath.Length + 1);
 
 
-                            Node node3 = new Node(fileInfo.Name, item, dummyStr, 2, 1);
-                            if (node3 == null)
+                            Node fileNode = new Node(fileInfo.Name, item, rootName, 2, 1);
+                            if (fileNode == null)
                             {
                                 new NSAlert() { AlertStyle = NSAlertStyle.Critical, Icon = NSImage.ImageNamed(NSImageName.Caution), MessageText = "Memory allocation error during dir4 Tree creation." }.RunModal();
                                 Log.WriteErrorLog( " Memory allocation error in VC.FDFT04");
@@ -1814,9 +1814,9 @@ namespace MsgViewer
                             }
                             else
                             {
-                                node3.State = 1;     
-                                node3.Parent = node4;   
-                                node4.NodeList.Add(node3);
+                                fileNode.State = 1;     
+                                fileNode.Parent = dirNode;   
+                                dirNode.NodeList.Add(fileNode);
                                 this.BeginInvokeOnMainThread(delegate
                                 {
                                     RefreshTree();
