@@ -1317,8 +1317,8 @@ namespace MsgViewer
                   
                 if (result == 1)
                 {
-                    NSUrl[] nSArrays = dlg.Urls;
-                    if (nSArrays.Length == 0)
+                    NSUrl[] urls = dlg.Urls;
+                    if (urls.Length == 0)
                     {
                         Log.WriteErrorLog("dlg.Urls size is 0 in VC.AF02");
                         NSAlert addFileAlert = new NSAlert()
@@ -1334,15 +1334,15 @@ namespace MsgViewer
                    
                     FooterLabelText.StringValue = "Loading...";
 
-                    foreach(NSUrl nSArray in nSArrays)
+                    foreach(NSUrl url in urls)
                     {
-                        string str2 = nSArray.Path;
-                        string ext = new FileInfo(str2).Name;
-                        if (ext.IndexOf("mbox", StringComparison.CurrentCultureIgnoreCase) != -1)
+                        string filePath = url.Path;
+                        string fileName = new FileInfo(filePath).Name;
+                        if (fileName.IndexOf("mbox", StringComparison.CurrentCultureIgnoreCase) != -1)
                         {
-                            if (FindFileInInputList(str2) == true)
+                            if (FindFileInInputList(filePath) == true)
                             {
-                                if (nSArrays.Length == 1)
+                                if (urls.Length == 1)
                                     new NSAlert()
                                     {
                                         AlertStyle = NSAlertStyle.Warning,
@@ -1354,7 +1354,7 @@ namespace MsgViewer
                                 continue;
                             }
 
-                            Node node = new Node(str2, str2, "", 2, 1);
+                            Node node = new Node(filePath, filePath, "", 2, 1);
                             if (node == null)
                             {
                                 Log.WriteErrorLog("obj is Null in VC.AF03");
@@ -1364,7 +1364,7 @@ namespace MsgViewer
                                 node.State = 1;
                                 node.Parent = nodeTree;
                                 nodeTree.NodeList.Add(node);
-                                inputList.Add(str2);
+                                inputList.Add(filePath);
                                 FooterLabelText.StringValue = " ";
                                 RefreshTree();
                             }
