@@ -47,7 +47,7 @@ namespace MsgViewer
         string CONFIGFILENAMEWITHPATH;
         string strProductType;
         Tab22TableDataSource Tab22DataSourceObj;
-        bool StopFlag;
+        bool bStopSaving;
         long lFileSize;
         string selectedTreeRowStr;
         int iSplitFileCount;
@@ -294,7 +294,7 @@ namespace MsgViewer
                 iExportedMailCount = 0;
                 ProgressValue = 0;
                 IntermediateProgressValue = 0;
-                StopFlag = false;
+                bStopSaving = false;
                 bNewFile = false;
                 lFileSize = 102400;
                 iExportedMailCount = 1;
@@ -318,7 +318,7 @@ namespace MsgViewer
             {
                 foreach (string strFile in inputListFin)
                 {
-                    if (StopFlag == true) { break; };
+                    if (bStopSaving == true) { break; }
 
                     FileInfo fileObj;
                     string localFileName = "";
@@ -350,12 +350,12 @@ namespace MsgViewer
                         continue;
                     }
 
-                    string str1 = "";
+                    string rootFolder = "";
                     string location = "";
-                    string str3 = string.Empty;
+                    string destFile = string.Empty;
                     try
                     {
-                        str1 = inputListFinRoot[iFileCount];
+                        rootFolder = inputListFinRoot[iFileCount];
                     }
                     catch (Exception ex)
                     {
@@ -368,15 +368,15 @@ namespace MsgViewer
                     
                     try
                     {
-                        if (str1.Length == 0)
+                        if (rootFolder.Length == 0)
                         {
                             location = Constants.savingDestPath;
-                            str3 = Constants.savingDestPath + "/" + fileObj.Name;
+                            destFile = Constants.savingDestPath + "/" + fileObj.Name;
                         }
                         else
                         {
-                            location = Constants.savingDestPath + "/" + str1;
-                            str3 = Constants.savingDestPath + "/" + str1 + "/" + fileObj.Name;
+                            location = Constants.savingDestPath + "/" + rootFolder;
+                            destFile = Constants.savingDestPath + "/" + rootFolder + "/" + fileObj.Name;
                         }
                         Directory.CreateDirectory(location);
                     }
@@ -390,10 +390,10 @@ namespace MsgViewer
                     }
 
                     MboxStorageWriter writer = null;
-                    FileStream oFileStreamDestW = null;;
+                    FileStream oFileStreamDestW = null;
                     try
                     {
-                        oFileStreamDestW = new FileStream(str3, FileMode.Create, FileAccess.Write);
+                        oFileStreamDestW = new FileStream(destFile, FileMode.Create, FileAccess.Write);
                         writer = new MboxrdStorageWriter(oFileStreamDestW, false);
                     }
                     catch (Exception ex)
@@ -443,7 +443,7 @@ namespace MsgViewer
                         if (iTotalMailCount <= 0)
                             IntermediateProgressValue = 0;
                         else
-                            IntermediateProgressValue = ((ProgressValue) / iTotalMailCount);
+                            IntermediateProgressValue = ProgressValue / iTotalMailCount;
                     }
                     catch (Exception ex)
                     {
@@ -525,13 +525,13 @@ namespace MsgViewer
                                             }
                                         }
                                         if (iFlag == 0)
-                                            contTemp = (contTemp && false) ? true : false;
+                                            contTemp = false;
                                     }
 
                                     if (Constants.Check3 == 1 && Constants.Check3Text.Length > 0)
                                     {
                                         if (msg.Subject.IndexOf(Constants.Check3Text) < 0)
-                                            contTemp = (contTemp && false) ? true : false;
+                                            contTemp = false;
                                         else
                                             contTemp = contTemp && true;
                                     }
@@ -549,7 +549,7 @@ namespace MsgViewer
                                         if (CheckDate(msg.Date))
                                             contTemp = contTemp && true;
                                         else
-                                            contTemp = (contTemp && false) ? true : false;
+                                            contTemp = false;
                                     }
 
                                     if (Constants.Check6 == 1)
@@ -557,7 +557,7 @@ namespace MsgViewer
                                         if (CheckAtt(msg, mapiMsg))
                                             contTemp = contTemp && true;
                                         else
-                                            contTemp = (contTemp && false) ? true : false;
+                                            contTemp = false;
                                     }
                                 }
                             }
@@ -603,7 +603,7 @@ namespace MsgViewer
                                             writer.Dispose();
                                             writer = null;
                                         }
-                                        oFileStreamDestW = new FileStream(str3.Remove(str3.Length - 5, 5) + "_" + iSplitFileCount.ToString() + ".mbox", FileMode.Create, FileAccess.Write);
+                                        oFileStreamDestW = new FileStream(destFile.Remove(destFile.Length - 5, 5) + "_" + iSplitFileCount.ToString() + ".mbox", FileMode.Create, FileAccess.Write);
                                         writer = new MboxrdStorageWriter(oFileStreamDestW, false);
                                         iSplitFileCount++;
                                         try
@@ -632,7 +632,7 @@ namespace MsgViewer
                                 }
                             }
 
-                            if (StopFlag == true) { break; }
+                            if (bStopSaving == true) { break; }
                         }
                         catch (Exception ex)
                         {
@@ -673,7 +673,7 @@ namespace MsgViewer
                         }
                         if (iTotalMailCount != 0)
                         {
-                            IntermediateProgressValue = ((ProgressValue) / iTotalMailCount);
+                            IntermediateProgressValue = ProgressValue / iTotalMailCount;
                         }
 
                         this.BeginInvokeOnMainThread(delegate
@@ -697,7 +697,7 @@ namespace MsgViewer
                         writer = null;
                     }
                     
-                    if (StopFlag == true)
+                    if (bStopSaving == true)
                     {
                         ExportedStatusList[iFileCount] = "Aborted";
                     }
@@ -721,7 +721,7 @@ namespace MsgViewer
                     Log.WriteLog("\n");
                 }
                 Log.WriteLog("\n");
-                if (StopFlag == true)
+                if (bStopSaving == true)
                     Log.WriteLog("Conversion aborted.");
                 else
                     Log.WriteLog("Conversion completed successfully");
@@ -1035,7 +1035,7 @@ namespace MsgViewer
                     string errString = string.Format("{0} exception caught", ex);
                     Log.WriteErrorLog(" " + errString + " in VC.OEC0101");
                 }
-                if (StopFlag == true)
+                if (bStopSaving == true)
                 {
                     saveCompletedAlert = new NSAlert()
                     {
@@ -2432,7 +2432,7 @@ namespace MsgViewer
                 abortAlert.AddButton("Cancel");
                 if (abortAlert.RunModal() == 1000)
                 {
-                    StopFlag = true;
+                    bStopSaving = true;
                 }
             }
             catch (Exception ex)
