@@ -2159,9 +2159,9 @@ namespace MsgViewer
                     return;
                 }
 
-                foreach (Node node2 in node.leaf)
+                foreach (Node child in node.leaf)
                 {
-                    GetSelectedItems(node2);
+                    GetSelectedItems(child);
                 }
             }
             catch (Exception ex)
@@ -2250,12 +2250,12 @@ namespace MsgViewer
                     {
                         count = 0;
                         if (removeList.Count > 0) { removeList.Clear(); }
-                        foreach (Node node2 in node.Parent.leaf)
+                        foreach (Node sibling in node.Parent.leaf)
                         {
-                            if (node2.State == 2)
+                            if (sibling.State == 2)
                             { 
                                 removeFlag++;
-                                if (node2.State == 2 && node.Name == node2.Name)
+                                if (sibling.State == 2 && node.Name == sibling.Name)
                                 {
 
                                     if (node.Name == curSelectedRowName)
@@ -2279,9 +2279,9 @@ namespace MsgViewer
 
                 if (node.HasChildren)
                 {
-                    foreach (Node node2 in node.leaf)
+                    foreach (Node child in node.leaf)
                     {
-                        DeleteNodes(node2);
+                        DeleteNodes(child);
                     }
                 }
 
@@ -2300,9 +2300,9 @@ namespace MsgViewer
                 node.State = 1;
                 if (node.HasChildren)
                 {
-                    foreach (Node node2 in node.leaf)
+                    foreach (Node child in node.leaf)
                     {
-                        ResetNodes(node2);
+                        ResetNodes(child);
                     }
                 }
             }
