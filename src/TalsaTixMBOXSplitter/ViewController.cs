@@ -2117,7 +2117,7 @@ namespace MsgViewer
         {
             try
             {
-                RPaneTable.ScrollRowToVisible((nint)(tableDataSourceObj.TableList.Count - 1));
+                RPaneTable.ScrollRowToVisible(tableDataSourceObj.TableList.Count - 1);
                 FooterLabelText.StringValue = "Items: " + tableDataSourceObj.TableList.Count.ToString();
             }
             catch (Exception ex)
@@ -2176,7 +2176,7 @@ namespace MsgViewer
             try
             {
                 storyboard = NSStoryboard.MainStoryboard;
-                controller = storyboard.InstantiateControllerWithIdentifier(("ExitSBI")) as ExitDlg;
+                controller = storyboard.InstantiateControllerWithIdentifier("ExitSBI") as ExitDlg;
                 window = NSWindow.GetWindowWithContentViewController(controller);
                 window.MakeKeyAndOrderFront(this);
 
@@ -2366,7 +2366,7 @@ namespace MsgViewer
                 this.Tab22Table.DataSource = Tab22DataSourceObj;
                 this.Tab22Table.Delegate = new Tab22TableDelegate(Tab22DataSourceObj);
                 this.Tab22Table.ReloadData();
-                this.Tab22Table.ScrollRowToVisible((nint)(iFileCountForDispaly - 1));
+                this.Tab22Table.ScrollRowToVisible(iFileCountForDispaly - 1);
             }
             catch (Exception ex)
             {

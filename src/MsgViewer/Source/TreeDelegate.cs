@@ -132,8 +132,6 @@ namespace MsgViewer
 				{
 					btn.Activated += (sender, e) =>
 					{
-						var checkbox = (NSButton)sender;
-
 						int selState = 0, parState = 0;//1 - unchecked; 2 - checked; 3 - partially checked
 
 						if (NodeObj.Parent == null)

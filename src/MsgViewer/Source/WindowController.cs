@@ -47,7 +47,6 @@ namespace MsgViewer
 								(this.ContentViewController as ViewController).PostActivation(); };
 						break;
 				case "AboutUS":
-					var AboutUS = segue.DestinationController as AboutUsDlg;						
 						break;
 				}
 			}
