@@ -818,51 +818,51 @@ namespace MsgViewer
                         {
                             foreach (MapiAttachment rAttachment in mapiObj.Attachments)
                             {
-                                String FileName2 = string.Empty;
+                                String attName = string.Empty;
                                 if (rAttachment.LongFileName != null)
                                 {
-                                    FileName2 = rAttachment.LongFileName;
+                                    attName = rAttachment.LongFileName;
                                 }
                                 else if (rAttachment.DisplayName != null)
                                 {
-                                    FileName2 = rAttachment.DisplayName;
+                                    attName = rAttachment.DisplayName;
                                 }
                                 else if (rAttachment.FileName != null)
                                 {
-                                    FileName2 = rAttachment.FileName;
+                                    attName = rAttachment.FileName;
                                 }
 
-                                if (FileName2.Length > 0)
+                                if (attName.Length > 0)
                                 {
                                     if (Constants.Check621 == 1)
                                     {
-                                        if (FileName2.ToLower().IndexOf(".doc", Math.Max(0, FileName2.Length - 6)) >= 0)
+                                        if (attName.ToLower().IndexOf(".doc", Math.Max(0, attName.Length - 6)) >= 0)
                                         {
                                             return true;
                                         }
                                     }
                                     if (Constants.Check622 == 1)
                                     {
-                                        if (FileName2.ToLower().IndexOf(".xls", Math.Max(0, FileName2.Length - 6)) >= 0)
+                                        if (attName.ToLower().IndexOf(".xls", Math.Max(0, attName.Length - 6)) >= 0)
                                         {
                                             return true;
                                         }
                                     }
                                     if (Constants.Check623 == 1)
                                     {
-                                        if (FileName2.ToLower().IndexOf(".pdf", Math.Max(0, FileName2.Length - 6)) >= 0)
+                                        if (attName.ToLower().IndexOf(".pdf", Math.Max(0, attName.Length - 6)) >= 0)
                                         {
                                             return true;
                                         }
                                     }
                                     if (Constants.Check624 == 1)
                                     {
-                                        int ExtFlag = FileName2.LastIndexOf(".");
-                                        if (ExtFlag >= 0)
+                                        int extIndex = attName.LastIndexOf(".");
+                                        if (extIndex >= 0)
                                         {
-                                            string ExtStr = FileName2.Substring(ExtFlag);
-                                            ExtFlag = Constants.extStr.IndexOf(ExtStr);
-                                            if (ExtFlag >= 0)
+                                            string ExtStr = attName.Substring(extIndex);
+                                            extIndex = Constants.extStr.IndexOf(ExtStr);
+                                            if (extIndex >= 0)
                                             {
                                                 return true;
                                             }
@@ -885,9 +885,9 @@ namespace MsgViewer
                             Directory.CreateDirectory(strAttFilePath);
                         foreach (MapiAttachment mapiAttach in mapiObj.Attachments)
                         {
-                            MemoryStream attStream2 = new MemoryStream();
-                            mapiAttach.Save(attStream2);
-                            long attStream2Length = attStream2.Length;
+                            MemoryStream attStream = new MemoryStream();
+                            mapiAttach.Save(attStream);
+                            long attLength = attStream.Length;
 
                             double tempLongSizeD1 = Constants.Check63SizeDoubleAtt1;
                             if (Constants.Check63SizeTypeAtt1 == 1)
@@ -905,7 +905,7 @@ namespace MsgViewer
 
                             long tempLongSize2 = Convert.ToInt64(tempLongSizeD2);
 
-                            if (tempLongSize1 < attStream2Length && attStream2Length < tempLongSize2)
+                            if (tempLongSize1 < attLength && attLength < tempLongSize2)
                             {
                                 return true;
                             }

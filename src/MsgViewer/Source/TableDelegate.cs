@@ -25,21 +25,21 @@ namespace MsgViewer
 		{
 			if (tableColumn.Title == "Att")
 			{
-				NSTableCellView view1 = (NSTableCellView)tableView.MakeView(tableColumn.Title, this);
-				if (view1 == null)
+				NSTableCellView cellView = (NSTableCellView)tableView.MakeView(tableColumn.Title, this);
+				if (cellView == null)
 				{
-					view1 = new NSTableCellView();
+					cellView = new NSTableCellView();
 					if (tableColumn.Title == "Att")
 					{
-						view1.ImageView = new NSImageView(new CoreGraphics.CGRect(0, 0, 16, 16));
-						view1.AddSubview(view1.ImageView);
+						cellView.ImageView = new NSImageView(new CoreGraphics.CGRect(0, 0, 16, 16));
+						cellView.AddSubview(cellView.ImageView);
 						if (DataSource.TableList[(int)row].FirstColumn == "true")
 						{
-							view1.ImageView.Image = NSImage.ImageNamed("Att.png");
+							cellView.ImageView.Image = NSImage.ImageNamed("Att.png");
 						}
 					}
 				}
-				return view1;
+				return cellView;
 			}
 			NSTextField view;
 			//reuse or create the NSTextField cell
